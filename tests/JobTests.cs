@@ -49,6 +49,7 @@ namespace TalbeRix.Tests
                 Assert.Equal(score.ToString(), CardValue(form, "scoreCard"));
                 Assert.Equal(App.Call(form, "FormatBytes", (long)App.Get(scan, "TempBytes") + 120 * MiB), CardValue(form, "diskCard"));
                 Assert.Equal("0", CardValue(form, "startupCard"));
+                Assert.Matches(@"^\d{1,3}%$", CardValue(form, "memoryCard"));
                 List<string[]> rows = App.Rows(form);
                 Assert.Equal(7, rows.Count);
                 Assert.Equal(score + "/100", rows[0][1]);
@@ -172,6 +173,55 @@ namespace TalbeRix.Tests
             {
                 Registry.CurrentUser.DeleteSubKeyTree(run, false);
                 Registry.LocalMachine.DeleteSubKeyTree(run, false);
+            }
+        }
+
+        [Fact]
+        public void SecurityListsProductsAndDefenderFromWmi()
+        {
+            string repository = Wmi(
+                "root/SecurityCenter2/AntiVirusProduct.tsv", "displayName\tproductState\nShield Pro\t397568\nOld Guard\t0\n\t266240",
+                "root/cimv2/Win32_Service.tsv", "Name\tState\nSpooler\tStopped\nwindefend\tRunning");
+            try
+            {
+                using (Form form = App.Start())
+                {
+                    App.Run(form, "RunScanAsync");
+                    App.Open(form, "tools", "security");
+
+                    List<string[]> rows = App.Rows(form);
+                    Assert.Equal(new[] { "Shield Pro", "Enabled", "Protection detected. Check updates." }, rows[0]);
+                    Assert.Equal(new[] { "Old Guard", "Detected", "Protection detected, status needs checking." }, rows[1]);
+                    Assert.Equal(new[] { "Windows Defender", "Running", "Windows Defender is running." }, rows[2]);
+                    Assert.Equal(3, rows.Count);
+                    Assert.EndsWith("An antivirus and Windows Defender were detected. Check that real-time protections do not conflict.", App.Text(form, "recommendationBox"));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("WMI_REPOSITORY", null);
+                Directory.Delete(repository, true);
+            }
+        }
+
+        [Fact]
+        public void RestorePointIsAddedToSystemRestore()
+        {
+            string repository = Wmi("root/default/.keep", "");
+            try
+            {
+                Assert.True((bool)App.Call(null, "TryCreateRestorePoint"));
+                string[] lines = File.ReadAllLines(Path.Combine(repository, "root/default/SystemRestore.tsv"));
+                Assert.Equal("Description\tRestorePointType\tEventType\tCreationTime", lines[0]);
+                Assert.StartsWith("TalbeRix\t0\t100\t" + DateTime.Now.ToString("yyyy-MM-dd"), lines[1]);
+
+                Directory.Delete(Path.Combine(repository, "root/default"), true);
+                Assert.False((bool)App.Call(null, "TryCreateRestorePoint"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("WMI_REPOSITORY", null);
+                Directory.Delete(repository, true);
             }
         }
 
@@ -344,6 +394,22 @@ namespace TalbeRix.Tests
                 App.Open(form, "tools");
                 Assert.Equal("TalbeRix - Herramientas", App.Text(form, "titleLabel"));
             }
+        }
+
+        /// <summary>
+        /// A WMI repository for the stand-in, made of the given files and their contents.
+        /// </summary>
+        private static string Wmi(params string[] filesAndContents)
+        {
+            string repository = Path.Combine(Path.GetTempPath(), "wmi");
+            for (int i = 0; i < filesAndContents.Length; i += 2)
+            {
+                string file = Path.Combine(repository, filesAndContents[i]);
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, filesAndContents[i + 1]);
+            }
+            Environment.SetEnvironmentVariable("WMI_REPOSITORY", repository);
+            return repository;
         }
 
         private static string CardValue(Form form, string card)
