@@ -1766,9 +1766,9 @@ namespace TalbeRix
         }
 
         /// <summary>
-        /// Distinct removes entries that point to the same folder, for example when Pictures is
-        /// inside Documents, so a file is not counted twice. Nested special folders can still be
-        /// walked twice.
+        /// Distinct removes entries that point to the same folder, and a folder that lies inside
+        /// another folder of the list is left out, for example when Pictures is inside Documents,
+        /// so every file is walked once.
         /// </summary>
         private static IEnumerable<string> UserScanFolders()
         {
@@ -1780,7 +1780,11 @@ namespace TalbeRix
                 Environment.GetFolderPath(Environment.SpecialFolder.MyVideos),
                 Environment.GetFolderPath(Environment.SpecialFolder.MyPictures)
             };
-            return folders.Where(Directory.Exists).Distinct(StringComparer.OrdinalIgnoreCase);
+            var existing = folders.Where(Directory.Exists).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+            return existing.Where(delegate(string folder)
+            {
+                return !existing.Any(delegate(string other) { return folder.Length > other.Length && folder.StartsWith(other, StringComparison.OrdinalIgnoreCase) && (folder[other.Length] == '\\' || folder[other.Length] == '/'); });
+            });
         }
 
         /// <summary>

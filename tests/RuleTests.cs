@@ -55,6 +55,25 @@ namespace TalbeRix.Tests
             Assert.Equal(new[] { App.Home + "/Documents/b/DISK.iso", App.Home + "/Documents/c/disk.iso" }, duplicates);
         }
 
+        [Fact]
+        public void ScanWalksNestedFoldersOnce()
+        {
+            const long MiB = 1024 * 1024;
+            using (Form form = App.Start())
+            {
+                // Documents is the home itself here, so it holds the other scan folders.
+                string big = App.MakeFile("Downloads/big.iso", 120 * MiB);
+                App.MakeFile("Pictures/a.iso", 60 * MiB);
+                string copy = App.MakeFile("Pictures/sub/a.iso", 60 * MiB);
+                App.Run(form, "RunScanAsync");
+
+                App.Open(form, "tools", "files");
+                Assert.Equal(big, App.Rows(form).Single()[2]);
+                App.Open(form, "tools", "duplicates");
+                Assert.Equal(copy, App.Rows(form).Single()[2]);
+            }
+        }
+
         private static int Score(int memoryPercent, long tempBytes, int startup, int largeFiles, int duplicates, int pendingUpdates, bool rebootPending, bool defenderRunning)
         {
             object security = App.Make("SecurityInfo", "DefenderRunning", defenderRunning);
