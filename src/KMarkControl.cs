@@ -11,11 +11,6 @@ namespace TalbeRix
     /// </summary>
     internal sealed class KMarkControl : Control
     {
-        public KMarkControl()
-        {
-            DoubleBuffered = true;
-        }
-
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
