@@ -347,6 +347,43 @@ namespace TalbeRix.Tests
         }
 
         [Fact]
+        public void OpenFolderHandsTheFilesFolderToXdgOpen()
+        {
+            string recorder = Path.Combine(Path.GetTempPath(), "recorder");
+            string opened = Path.Combine(recorder, "opened.txt");
+            Directory.CreateDirectory(recorder);
+            File.Delete(opened);
+            File.WriteAllText(Path.Combine(recorder, "xdg-open"), "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"" + opened + ".part\" && mv \"" + opened + ".part\" \"" + opened + "\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(recorder, "xdg-open") + "\"").WaitForExit();
+            string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/bin"));
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", recorder + ":" + stubs + ":" + path);
+            try
+            {
+                using (Form form = App.Start())
+                {
+                    string file = App.MakeFile("Documents/my, old files/setup.iso", 100 * MiB);
+                    App.Run(form, "RunScanAsync");
+                    App.Open(form, "tools", "files");
+                    App.Grid(form).Rows[0].Selected = true;
+                    ((Button)App.Get(form, "openFolderButton")).PerformClick();
+
+                    for (int i = 0; i < 400 && !File.Exists(opened); i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(25);
+                    }
+                    Assert.Equal(Path.GetDirectoryName(file), File.ReadAllText(opened).TrimEnd('\n'));
+                    Assert.True(form.Visible);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+        }
+
+        [Fact]
         public void ExportReportWritesEscapedHtmlAndHistory()
         {
             using (Form form = App.Start())
