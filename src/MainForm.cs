@@ -1950,13 +1950,13 @@ namespace TalbeRix
                         {
                             continue;
                         }
-                        // A product whose state cannot be read is still listed as enabled. Only a
-                        // productState of exactly 0 marks it as not enabled.
+                        // A product whose state cannot be read is still listed as enabled. Else
+                        // the real-time protection bit 0x1000 of productState says whether it is on.
                         bool enabled = true;
                         try
                         {
                             int state = Convert.ToInt32(item["productState"]);
-                            enabled = state != 0;
+                            enabled = (state & 0x1000) != 0;
                         }
                         catch
                         {

@@ -180,7 +180,7 @@ namespace TalbeRix.Tests
         public void SecurityListsProductsAndDefenderFromWmi()
         {
             string repository = Wmi(
-                "root/SecurityCenter2/AntiVirusProduct.tsv", "displayName\tproductState\nShield Pro\t397568\nOld Guard\t0\n\t266240",
+                "root/SecurityCenter2/AntiVirusProduct.tsv", "displayName\tproductState\nShield Pro\t397568\nOld Guard\t0\nPaused Guard\t393472\n\t266240",
                 "root/cimv2/Win32_Service.tsv", "Name\tState\nSpooler\tStopped\nwindefend\tRunning");
             try
             {
@@ -192,8 +192,9 @@ namespace TalbeRix.Tests
                     List<string[]> rows = App.Rows(form);
                     Assert.Equal(new[] { "Shield Pro", "Enabled", "Protection detected. Check updates." }, rows[0]);
                     Assert.Equal(new[] { "Old Guard", "Detected", "Protection detected, status needs checking." }, rows[1]);
-                    Assert.Equal(new[] { "Windows Defender", "Running", "Windows Defender is running." }, rows[2]);
-                    Assert.Equal(3, rows.Count);
+                    Assert.Equal(new[] { "Paused Guard", "Detected", "Protection detected, status needs checking." }, rows[2]);
+                    Assert.Equal(new[] { "Windows Defender", "Running", "Windows Defender is running." }, rows[3]);
+                    Assert.Equal(4, rows.Count);
                     Assert.EndsWith("An antivirus and Windows Defender were detected. Check that real-time protections do not conflict.", App.Text(form, "recommendationBox"));
                 }
             }
