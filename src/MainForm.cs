@@ -1271,12 +1271,12 @@ namespace TalbeRix
                     MessageBoxIcon.Information);
 
                 // The rescan refreshes the temp size and the score. It runs its own busy toggle,
-                // and then this finally resets the status to ready.
+                // and this finally keeps the status it set.
                 await RunScanAsync();
             }
             finally
             {
-                ToggleBusy(false, T("ready"));
+                ToggleBusy(false, statusLabel.Text);
             }
         }
 
