@@ -1120,7 +1120,7 @@ namespace TalbeRix
                 new[] { T("largeFiles"), lastScan.LargeFiles.Count + " " + T("found"), lastScan.LargeFiles.Count > 0 ? T("statusReview") : T("statusOk") },
                 new[] { T("temporary"), FormatBytes(lastScan.TempBytes), lastScan.TempBytes > 1024L * 1024L * 1024L ? T("statusReview") : T("statusOk") },
                 new[] { T("security"), BuildSecurityShortText(), lastScan.Security.Products.Count == 0 && !lastScan.Security.DefenderRunning ? T("statusRecommended") : T("statusOk") },
-                new[] { "Windows Update", lastScan.Updates.Status, lastScan.Updates.RebootPending ? T("statusRecommended") : T("statusReview") },
+                new[] { "Windows Update", lastScan.Updates.Status, lastScan.Updates.RebootPending ? T("statusRecommended") : lastScan.Updates.PendingCount != 0 ? T("statusReview") : T("statusOk") },
                 new[] { T("remoteSupport"), T("recommended"), T("technicianShortAdvice") }
             };
         }
@@ -2023,6 +2023,8 @@ namespace TalbeRix
             }
             catch
             {
+                // -1 keeps an unavailable check apart from a PC with no pending update.
+                info.PendingCount = -1;
                 info.Status = T("updatesUnavailable");
                 info.Recommendation = T("updatesUnavailableAdvice");
             }
